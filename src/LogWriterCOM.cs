@@ -27,7 +27,7 @@ namespace Obrenex.PACSConnector
             // leaving the writer uninitialized.
             if (String.IsNullOrEmpty(_path))
             {
-                _path = System.IO.Path.GetTempPath();
+                _path = Path.GetTempPath();
             }
             else if (!Directory.Exists(_path))
             {
@@ -47,7 +47,7 @@ namespace Obrenex.PACSConnector
 
             // The file name is the log name plus the date as yyyyMMdd, so entries move to a new
             // file each day.
-            File.AppendAllText(Path.Combine(_path, string.Format("{0}_{1:yyyyMMdd}.log", _name, DateTime.Now)), String.Format("{1}\t{2}\r\n", _name, DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss"), message));
+            File.AppendAllText(Path.Combine(_path, string.Format("{0}_{1:yyyyMMdd}.log", _name, DateTime.Now)), String.Format("{0}\t{1}\r\n", DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss"), message));
         }
     }
 }
