@@ -115,7 +115,7 @@ namespace Obrenex.PACSConnector
                 // A nonzero exit code is only logged, not raised, so a failed registration does
                 // not throw here.
                 Log(String.Format("Regasm.exe {0}...\r\nReturn code: {1}\r\n{2}",
-                    p.StartInfo.Arguments, p.ExitCode.ToString(), output));
+                    p.StartInfo.Arguments, p.ExitCode, output));
             }
             catch (Exception e)
             {
